@@ -49,4 +49,24 @@ public class GameTests
         Assert.InRange(score.position.x, 0.5f, 1.5f);
         Assert.InRange(Host.Get<GameController>("GameController").offsets[0], 0.5f, 0.6f);
     }
+
+    [Fact]
+    public void DeathRestartsTheLevelAndTheShareCaptureShowsTheDeaths()
+    {
+        Host.Game();
+        string output = Host.Run(Play, "frames 60", Die, "frames 40", Die);
+        Assert.Contains("PlayOneShot death", output);
+        Assert.Equal(2, CAntiPrefs.GetInt("deadCounter"));
+        Assert.Equal(1, Host.Level);
+        Assert.Equal(new[] { "Player", "ScoreObject", "Wall" }, Host.Tags("LevelObjects"));
+
+        string[] badges = { "LevelLarge", "LevelMiddle", "LevelSmall" };
+        Host.Run("send ShareMenu PreRendering");
+        Assert.Equal("2 DEAD", Text("DeadCounter"));
+        Assert.Equal("1", Host.Get<TextMesh>("ShareLevelText").text);
+        Assert.All(badges, b => Assert.Equal(1, Host.Get<SpriteRenderer>(b).color.a));
+        Assert.Contains(badges, b => Host.Find(b).transform.eulerAngles.z != 0);
+        Host.Run("send ShareMenu PostRendering");
+        Assert.All(badges, b => Assert.Equal(0, Host.Get<SpriteRenderer>(b).color.a));
+    }
 }

@@ -202,6 +202,7 @@ public class GameController : MonoBehaviour {
             // info 1 is the death path, which also hides the passed-last-level screen.
             GameObject.Find("GameController").GetComponent<GameController>().levelCounterText.text = PelreVan.CryptedPlayerPrefs.CAntiPrefs.GetInt("maxlevel").ToString();
             PassedLastLevel.SetActive(false);
+            PelreVan.CryptedPlayerPrefs.CAntiPrefs.SetInt("deadCounter", PelreVan.CryptedPlayerPrefs.CAntiPrefs.GetInt("deadCounter") + 1);
         }
 
 

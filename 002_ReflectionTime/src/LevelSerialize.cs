@@ -101,24 +101,29 @@ public class LevelSerialize : MonoBehaviour {
 	}
     /// <summary>
     /// Collects the object's path from its children (positions, x scales relative to the parent,
-    /// and speeds), hands it to LevelObjectControl, then destroys the children. Every child needs a
-    /// TargetScript and the object needs a LevelObjectControl.
+    /// and speeds), hands it to LevelObjectControl, then destroys those children. Only children
+    /// named T... are the path, placed before any other; each needs a TargetScript and the object
+    /// needs a LevelObjectControl.
     /// </summary>
     public void ObjectStartAnim(GameObject obj)
     {
-        float[] pos_x = new float[obj.transform.childCount + 1];
+        int targets = 0;
+        for (int j = 0; j < obj.transform.childCount; j++)
+            if (obj.transform.GetChild(j).name.Substring(0, 1) == "T")
+                targets++;
+        float[] pos_x = new float[targets + 1];
         pos_x[0] = obj.transform.position.x;
         for (int j = 1; j < pos_x.Length; j++)
         {
             pos_x[j] = obj.transform.GetChild(j - 1).transform.position.x;
         }
-        float[] pos_y = new float[obj.transform.childCount + 1];
+        float[] pos_y = new float[targets + 1];
         pos_y[0] = obj.transform.position.y;
         for (int j = 1; j < pos_y.Length; j++)
         {
             pos_y[j] = obj.transform.GetChild(j - 1).transform.position.y;
         }
-        float[] scale = new float[obj.transform.childCount + 1];
+        float[] scale = new float[targets + 1];
         scale[0] = obj.transform.localScale.x;
         for (int j = 1; j < scale.Length; j++)
         {
@@ -126,7 +131,7 @@ public class LevelSerialize : MonoBehaviour {
             // of 0.5 under a parent of 2 gives 1.
             scale[j] = obj.transform.GetChild(j - 1).transform.localScale.x * obj.transform.localScale.x;
         }
-        float[] speed = new float[obj.transform.childCount + 1];
+        float[] speed = new float[targets + 1];
         speed[0] = obj.GetComponent<LevelObjectControl>().intervalSpeed;
         for (int j = 1; j < speed.Length; j++)
         {
@@ -136,7 +141,7 @@ public class LevelSerialize : MonoBehaviour {
         obj.GetComponent<LevelObjectControl>().StartObject(obj.transform.localScale.x, pos_x, pos_y, scale, speed);
         // Destroy takes effect at the end of the frame, so childCount and GetChild(j) stay stable
         // while this loop runs.
-        for (int j = 0; j < obj.transform.childCount; j++)
+        for (int j = 0; j < targets; j++)
         {
             Destroy(obj.transform.GetChild(j).gameObject);
         }

@@ -82,7 +82,8 @@ public class PlayerControl : MonoBehaviour {
             
 
           
-            GameObject.Find("GameController").GetComponent<Sounds>().PlayRain();
+            if (GameObject.Find("GameController"))
+                GameObject.Find("GameController").GetComponent<Sounds>().PlayRain();
             // The Contains check stops a repeat trigger on the same object from counting twice.
             if (!ScoreObjects.Contains(col.gameObject))
             {
@@ -131,7 +132,8 @@ public class PlayerControl : MonoBehaviour {
     {
         if(col.gameObject.tag == "Wall")
         {
-            GameObject.Find("GameController").GetComponent<Sounds>().Playbounce();
+            if (GameObject.Find("GameController"))
+                GameObject.Find("GameController").GetComponent<Sounds>().Playbounce();
         }
         if(col.gameObject.tag == "SideWalls")
         {
