@@ -159,7 +159,11 @@ public class GameTests
     public void AWatchedRewardedVideoSkipsTheLevelAndTheNextShowsNoInterstitial()
     {
         Host.Game();
-        Assert.Contains("Rewarded video shown", Host.Run(Play, "frames 60", "send GameController AdSkip"));
+        Host.Run(Play, "frames 60");
+        PlayerPrefs.SetInt("adamount", 5);
+        string shown = Host.Run("send GameController AdSkip");
+        Assert.Contains("Rewarded video shown", shown);
+        Assert.DoesNotContain("Interstitial", shown);
         Assert.Equal(2, Host.Level);
         Assert.True(Active("NextPanel"));
 

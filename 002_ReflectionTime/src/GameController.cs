@@ -181,8 +181,8 @@ public class GameController : MonoBehaviour {
         // coroutine S clears it.
         if (completed)
         {
-            SkipLevel();
             adr = true;
+            SkipLevel();
         }
     }
 

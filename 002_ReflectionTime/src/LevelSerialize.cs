@@ -178,7 +178,6 @@ public class LevelSerialize : MonoBehaviour {
     public static void Serialize(int Level)
     {
 
-        FileStream file = File.Create("Assets/CHN Games/Bouncy Jump/Resources/Levels/Level" + Level.ToString() + ".bytes");
         BinaryFormatter bf = new BinaryFormatter();
         LevelDatas datas = new LevelDatas();
         GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
@@ -306,7 +305,10 @@ public class LevelSerialize : MonoBehaviour {
             }
             datas.levelData.Add(levelData);
         }
-        bf.Serialize(file, datas);
-        file.Close();
+        using (FileStream file = File.Create("Assets/CHN Games/Bouncy Jump/Resources/Levels/Level" + Level.ToString() + ".bytes"))
+        {
+            bf.Serialize(file, datas);
+            file.Close();
+        }
     }
 }
