@@ -1,7 +1,7 @@
 // The example host: does the engine's part for the game's scripts on the engine stand-in (stubs/).
 // It builds the game scene or the level-builder scene in code, wired as the game's scenes wire
 // them, wakes it, and runs host commands from standard input (see README). Art is a blank
-// placeholder: named sprites and clips. `prefs` shows the 001_PelreVan library alone.
+// placeholder: named sprites and clips. `prefs` shows the PelreVan library alone.
 using System;
 using System.Globalization;
 using System.IO;
@@ -283,7 +283,7 @@ public static class Program
         return text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(float.Parse).ToArray();
     }
 
-    // 001_PelreVan alone: a key and salt of its own, each type stored and read back, a delete,
+    // PelreVan alone: a key and salt of its own, each type stored and read back, a delete,
     // and Encrypt / Decrypt.
     static void Prefs()
     {
