@@ -62,7 +62,7 @@ public class GameController : MonoBehaviour {
         // The x scale follows the visible width relative to the reference; a view 20 wide against
         // a reference of 10 doubles frame thickness.
         float ratio = (rightUp - leftDown).x / ReferenceCameraWidth;
-        Vector2 localFrame = rightUp - leftDown;
+        Vector2 visibleSize = rightUp - leftDown;
 
         frames[0].position = new Vector3(leftDown.x - offsets[0] / ReferenceCameraWidth, Camera.main.transform.position.y, 0);
         frames[1].position = new Vector3(rightUp.x + offsets[1] / ReferenceCameraWidth, Camera.main.transform.position.y, 0);
@@ -73,10 +73,10 @@ public class GameController : MonoBehaviour {
 
 
 
-        frames[0].localScale = new Vector3(ratio, localFrame.y, 1);
-        frames[1].localScale = new Vector3(ratio, localFrame.y, 1);
-        frames[2].localScale = new Vector3(ratio, localFrame.x, 1);
-        frames[3].localScale = new Vector3(ratio, localFrame.x, 1);
+        frames[0].localScale = new Vector3(ratio, visibleSize.y, 1);
+        frames[1].localScale = new Vector3(ratio, visibleSize.y, 1);
+        frames[2].localScale = new Vector3(ratio, visibleSize.x, 1);
+        frames[3].localScale = new Vector3(ratio, visibleSize.x, 1);
     }
     /// <summary>
     /// Only the visual frames track the camera every frame; collider frames move only in Awake and
@@ -102,15 +102,15 @@ public class GameController : MonoBehaviour {
         levelCounterText.text = PelreVan.CryptedPlayerPrefs.CAntiPrefs.GetInt("maxlevel").ToString();
         StartCoroutine(BackMenuFrameAnim());
         Transform oldObjects = GameObject.Find("OldLevelObjects").transform;
-        Transform obejcts = GameObject.Find("LevelObjects").transform;
+        Transform objects = GameObject.Find("LevelObjects").transform;
         // Each pass reparents child 0, which lowers childCount, so the loop always ends. Every
         // level object needs a MonoBehaviour, LevelObjectDestroy and Rigidbody2D or this throws.
-        while (obejcts.childCount > 0)
+        while (objects.childCount > 0)
         {
-            obejcts.GetChild(0).GetComponent<MonoBehaviour>().StopAllCoroutines();
-            obejcts.GetChild(0).GetComponent<LevelObjectDestroy>().StartDestroy();
-            obejcts.GetChild(0).GetComponent<Rigidbody2D>().simulated = false;
-            obejcts.GetChild(0).parent = oldObjects;
+            objects.GetChild(0).GetComponent<MonoBehaviour>().StopAllCoroutines();
+            objects.GetChild(0).GetComponent<LevelObjectDestroy>().StartDestroy();
+            objects.GetChild(0).GetComponent<Rigidbody2D>().simulated = false;
+            objects.GetChild(0).parent = oldObjects;
         }
 
     }
@@ -139,13 +139,13 @@ public class GameController : MonoBehaviour {
             if (PlayerPrefs.GetInt("ads") == 4)
                 buyButton.SetActive(false);
             Transform oldObjects = GameObject.Find("OldLevelObjects").transform;
-            Transform obejcts = GameObject.Find("LevelObjects").transform;
-            while (obejcts.childCount > 0)
+            Transform objects = GameObject.Find("LevelObjects").transform;
+            while (objects.childCount > 0)
             {
-                obejcts.GetChild(0).GetComponent<MonoBehaviour>().StopAllCoroutines();
-                obejcts.GetChild(0).GetComponent<LevelObjectDestroy>().StartDestroy();
-                obejcts.GetChild(0).GetComponent<Rigidbody2D>().simulated = false;
-                obejcts.GetChild(0).parent = oldObjects;
+                objects.GetChild(0).GetComponent<MonoBehaviour>().StopAllCoroutines();
+                objects.GetChild(0).GetComponent<LevelObjectDestroy>().StartDestroy();
+                objects.GetChild(0).GetComponent<Rigidbody2D>().simulated = false;
+                objects.GetChild(0).parent = oldObjects;
             }
 
         }
@@ -178,7 +178,7 @@ public class GameController : MonoBehaviour {
     {
         Debug.Log("Closed rewarded from: " + advertiser + " -> Completed " + completed);
         // Only a fully watched video advances the level; adr then blocks the interstitial until
-        // coroutine S clears it.
+        // coroutine ClearAdrAfterDelay clears it.
         if (completed)
         {
             adr = true;
@@ -209,15 +209,15 @@ public class GameController : MonoBehaviour {
         ScoreObjects.Clear();
         CurrentState = States.PLAYING;
         Transform oldObjects = GameObject.Find("OldLevelObjects").transform;
-        Transform obejcts = GameObject.Find("LevelObjects").transform;
+        Transform objects = GameObject.Find("LevelObjects").transform;
         // Old objects shrink under OldLevelObjects while the new level spawns, so their physics is
         // turned off to keep them out of play.
-        while (obejcts.childCount > 0)
+        while (objects.childCount > 0)
         {
-            obejcts.GetChild(0).GetComponent<MonoBehaviour>().StopAllCoroutines();
-            obejcts.GetChild(0).GetComponent<LevelObjectDestroy>().StartDestroy();
-            obejcts.GetChild(0).GetComponent<Rigidbody2D>().simulated = false;
-            obejcts.GetChild(0).parent = oldObjects;
+            objects.GetChild(0).GetComponent<MonoBehaviour>().StopAllCoroutines();
+            objects.GetChild(0).GetComponent<LevelObjectDestroy>().StartDestroy();
+            objects.GetChild(0).GetComponent<Rigidbody2D>().simulated = false;
+            objects.GetChild(0).parent = oldObjects;
         }
         ScoreObjects.Clear();
         GetComponent<LevelLoader>().Load(PelreVan.CryptedPlayerPrefs.CAntiPrefs.GetInt("maxlevel"));
@@ -227,13 +227,13 @@ public class GameController : MonoBehaviour {
             StartCoroutine(TextUpdateAnim());
 
 
-        StartCoroutine(S());
+        StartCoroutine(ClearAdrAfterDelay());
 
     }
     /// <summary>
     /// The 0.2 second delay keeps adr set through the same transition and clears it afterwards.
     /// </summary>
-    IEnumerator S()
+    IEnumerator ClearAdrAfterDelay()
     {
         yield return new WaitForSeconds(0.2f);
         adr = false;

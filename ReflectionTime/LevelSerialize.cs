@@ -158,17 +158,17 @@ public class LevelSerialize : MonoBehaviour {
         // Visible world width divided by the reference width. For example, 10 visible units
         // against a reference of 5 gives 2.
         float scaleWidth = (ScreenUpperRightWorldPoint - ScreenLowerLeftWorldPoint).x / ReferenceCameraWidth;
-        Vector2 scaleHeight = ScreenUpperRightWorldPoint - ScreenLowerLeftWorldPoint;
+        Vector2 visibleSize = ScreenUpperRightWorldPoint - ScreenLowerLeftWorldPoint;
         frames[0].position = new Vector3(ScreenLowerLeftWorldPoint.x - offsets[0] / ReferenceCameraWidth, Camera.main.transform.position.y, 0);
         frames[1].position = new Vector3(ScreenUpperRightWorldPoint.x + offsets[1] / ReferenceCameraWidth, Camera.main.transform.position.y, 0);
         frames[2].position = new Vector3(Camera.main.transform.position.x, ScreenUpperRightWorldPoint.y + offsets[2] / ReferenceCameraWidth, 0);
         frames[3].position = new Vector3(Camera.main.transform.position.x, ScreenLowerLeftWorldPoint.y - offsets[3] / ReferenceCameraWidth, 0);
         // Side frames are stretched on local y by the visible height, top and bottom frames by the
         // visible width.
-        frames[0].localScale = new Vector3(scaleWidth, scaleHeight.y, 1);
-        frames[1].localScale = new Vector3(scaleWidth, scaleHeight.y, 1);
-        frames[2].localScale = new Vector3(scaleWidth, scaleHeight.x, 1);
-        frames[3].localScale = new Vector3(scaleWidth, scaleHeight.x, 1);
+        frames[0].localScale = new Vector3(scaleWidth, visibleSize.y, 1);
+        frames[1].localScale = new Vector3(scaleWidth, visibleSize.y, 1);
+        frames[2].localScale = new Vector3(scaleWidth, visibleSize.x, 1);
+        frames[3].localScale = new Vector3(scaleWidth, visibleSize.x, 1);
     }
     /// <summary>
     /// Writes every Player, Obstacle, ScoreObject and Wall in the open scene, in that order, to a

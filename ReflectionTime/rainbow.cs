@@ -8,7 +8,7 @@ public class rainbow : MonoBehaviour {
 	/// Shows s1, s2 and s3 one by one at 0.2 s intervals, hides all three, then restarts. One cycle
 	/// lasts 0.8 s.
 	/// </summary>
-	IEnumerator S()
+	IEnumerator Cycle()
     {
         yield return new WaitForSeconds(0.2f);
         s1.SetActive(true);
@@ -20,12 +20,12 @@ public class rainbow : MonoBehaviour {
         s2.SetActive(false);
         s1.SetActive(false);
         s3.SetActive(false);
-        StartCoroutine(S());
+        StartCoroutine(Cycle());
     }
     
 	// Use this for initialization
 	void Start () {
-        StartCoroutine(S());
+        StartCoroutine(Cycle());
 	}
 
     public GameObject s1;
