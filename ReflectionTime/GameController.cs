@@ -58,7 +58,7 @@ public class GameController : MonoBehaviour {
     void SetFrames(Transform[] frames)
     {
         Vector2 rightUp = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
-        Vector2 leftDown = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
+        Vector2 leftDown = Camera.main.ScreenToWorldPoint(Vector3.zero);
         // The x scale follows the visible width relative to the reference; a view 20 wide against
         // a reference of 10 doubles frame thickness.
         float ratio = (rightUp - leftDown).x / ReferenceCameraWidth;

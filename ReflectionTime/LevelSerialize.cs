@@ -154,7 +154,7 @@ public class LevelSerialize : MonoBehaviour {
     void SetFrames(Transform[] frames)
     {
         Vector2 ScreenUpperRightWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
-        Vector2 ScreenLowerLeftWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
+        Vector2 ScreenLowerLeftWorldPoint = Camera.main.ScreenToWorldPoint(Vector3.zero);
         // Visible world width divided by the reference width. For example, 10 visible units
         // against a reference of 5 gives 2.
         float scaleWidth = (ScreenUpperRightWorldPoint - ScreenLowerLeftWorldPoint).x / ReferenceCameraWidth;
